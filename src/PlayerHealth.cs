@@ -8,8 +8,7 @@ using System.Collections;
 public class PlayerHealth : MonoBehaviour
 {
     /// <summary>
-    /// Start sets health to this cap, so a loaded save that set _health earlier is overwritten if
-    /// Start runs after it.
+    /// Awake sets health to this cap, before a loaded save sets _health.
     /// </summary>
     private float _maxHealth = 4;
     public float _health;
@@ -18,7 +17,7 @@ public class PlayerHealth : MonoBehaviour
     public Sprite heartSprite;
     public GameObject gameOverMenu;
 
-    void Start()
+    void Awake()
     {
         _health = _maxHealth;
     }
