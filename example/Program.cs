@@ -49,9 +49,11 @@ public static class Program
                 Engine.Release(w[1]);
                 break;
             case "press":
+                // Held for one frame, then a frame that sees it released, so presses can follow each other.
                 Engine.Hold(w[1], Held());
                 Engine.Frame();
                 Engine.Release(w[1]);
+                Engine.Frame();
                 break;
             case "call":
                 Call(w[1], w.Length > 2 ? new object[] { Number(2, 0) } : null);
