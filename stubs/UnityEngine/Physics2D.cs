@@ -60,9 +60,9 @@ namespace UnityEngine
                 float half = box ? box.size.y / 2 : 0, oldBottom = pos.y - half;
                 pos += (Vector3)(body.velocity * dt);
                 // A body falling through the top of a solid box that has no body of its own rests on it.
-                foreach (var s in boxes)
+                if (box && body.velocity.y <= 0) foreach (var s in boxes)
                 {
-                    if (!box || body.velocity.y > 0 || s.isTrigger || s.GetComponent<Rigidbody2D>() != null) continue;
+                    if (s.isTrigger || s.GetComponent<Rigidbody2D>() != null) continue;
                     float top = s.center.y + s.size.y / 2;
                     if (oldBottom >= top - 1e-3f && pos.y - half < top && Mathf.Abs(pos.x - s.center.x) < (box.size.x + s.size.x) / 2)
                     {
