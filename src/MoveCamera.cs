@@ -53,7 +53,7 @@ public class MoveCamera : MonoBehaviour
             // A new resize coroutine starts every frame the size is more than 1 unit off, so
             // several may run at once.
             if (currCamSize < _bossCameraDistance-1 || currCamSize > _bossCameraDistance+1) 
-                StartCoroutine(ResetCamDistance(_originalCameraDistance, _bossCameraDistance, resetSpeed));
+                StartCoroutine(ResetCamDistance(currCamSize, _bossCameraDistance, resetSpeed));
         }
         else if (_needToSlowLerp)
         {
