@@ -84,10 +84,10 @@ public class PlayerController : MonoBehaviour
         if (controlsEnabled && Cursor.visible) Cursor.visible = false;
         else if (!controlsEnabled) Cursor.visible = true;
 
-        // Clamped here while FixedUpdate keeps adding and subtracting; 3 matches maxCharge.
-        if (chargeAmount > 3f)
+        // Clamped here while FixedUpdate keeps adding and subtracting.
+        if (chargeAmount > maxCharge)
         {
-            chargeAmount = 3f;
+            chargeAmount = maxCharge;
         }
         if (chargeAmount < 0f)
         {
