@@ -75,8 +75,7 @@ public class SettingsParent : MonoBehaviour
         {
             // Inverts the setter: at -50 dB with multiplier 50, 10 to the -1 gives a slider of
             // 0.1.
-            float value = MathF.Pow(10f, vol / multiplier);
-            slider.value = value;
+            slider.value = MathF.Pow(10f, vol / multiplier);
         }
     }
 
