@@ -15,9 +15,9 @@ public class Parallax : MonoBehaviour
 
     public void Update()
     {
-        // temp is how far the camera has moved relative to this layer; it triggers repositioning
-        // the tile by its width.
-        float temp = (cam.transform.position.x * (1 - parallaxEffect));
+        // How far the camera has moved relative to this layer; it triggers repositioning the tile
+        // by its width.
+        float relativeDist = (cam.transform.position.x * (1 - parallaxEffect));
         // A parallaxEffect of 1 moves the layer with the camera; 0 keeps it fixed in the world.
         float dist = (cam.transform.position.x * parallaxEffect);
 
@@ -25,7 +25,7 @@ public class Parallax : MonoBehaviour
 
         // Shifting startPos by one sprite width keeps the layer tiling endlessly as the camera
         // moves.
-        if (temp > startPos + length) startPos += length;
-        else if (temp < startPos - length) startPos -= length;
+        if (relativeDist > startPos + length) startPos += length;
+        else if (relativeDist < startPos - length) startPos -= length;
     }
 }
